@@ -1,0 +1,19 @@
+using System.Runtime.Remoting.Lifetime;
+using UnityEngine;
+using UnityEngine.UI;
+using AdvancedInspector;
+using LuaInterface;
+
+namespace CSGUI
+{
+    public class CSGUIListColumn : CSGUIListItem
+    {
+        [NoToLua]
+        public CSGUIListItem[] Cells;
+
+        public CSGUIListItem GetItem(int index)
+        {
+            return Cells[index];
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using LuaInterface;
+
+public class Loaders_AssetRefLoaderGenericMono_SpriteAnimationWrap
+{
+	public static void Register(LuaState L)
+	{
+		L.BeginClass(typeof(Loaders.AssetRefLoaderGenericMono<SpriteAnimation>), typeof(UnityEngine.MonoBehaviour), "AssetRefLoaderGenericMono_SpriteAnimation");
+		L.RegFunction("__eq", new LuaCSFunction(Loaders_AssetRefLoaderGenericMono_SpriteAnimationWrap.op_Equality));
+		L.RegFunction("__tostring", LuaInterface.ToLua.op_ToString);
+		L.EndClass();
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int op_Equality(IntPtr L)
+	{
+		int result;
+		try
+		{
+			LuaInterface.ToLua.CheckArgsCount(L, 2);
+			UnityEngine.Object obj = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 1);
+			UnityEngine.Object lhs = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 2);
+			bool b = obj == lhs;
+			LuaInterface.LuaDLL.lua_pushboolean(L, b);
+			result = 1;
+		}
+		catch (Exception ex)
+		{
+			result = LuaInterface.LuaDLL.toluaL_exception(L, ex, null);
+		}
+		return result;
+	}
+}
