@@ -6,10 +6,8 @@ using Helpers;
 using LuaInterface;
 using UnityCommon;
 using UpdateSystem;
-using UpdateWatcher;
 using GameCore;
 using DG.Tweening;
-using Type = Helpers.Skill.Type;
 using PoolSystem;
 
 namespace CSGUI

@@ -7,12 +7,8 @@ using Helpers;
 using LuaInterface;
 using UnityCommon;
 using UpdateSystem;
-using UpdateWatcher;
 using GameCore;
 using DG.Tweening;
-using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Options;
-using Type = Helpers.Skill.Type;
 using PoolSystem;
 
 namespace CSGUI

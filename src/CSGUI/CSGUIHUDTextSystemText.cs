@@ -6,11 +6,9 @@ using Helpers;
 using LuaInterface;
 using UnityCommon;
 using UpdateSystem;
-using UpdateWatcher;
 using GameCore;
 using DG.Tweening;
 using UnityEngine.UI;
-using Type = Helpers.Skill.Type;
 
 namespace CSGUI
 {

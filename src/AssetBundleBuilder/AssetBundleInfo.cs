@@ -1,0 +1,8 @@
+namespace AssetBundleBuilder
+{
+    public class AssetBundleInfo
+    {
+        public string Name;
+        public string URL;
+    }
+}

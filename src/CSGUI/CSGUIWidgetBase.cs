@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace CSGUI
+{
+    public class CSGUIWidgetBase : MonoBehaviour
+    {
+    }
+}
