@@ -13,9 +13,9 @@ using UnityEngine.UI;
 using UpdateSystem;
 
 // Does the Unity engine's part: makes what a scene would hold, sends Awake and Start, runs frames.
-static class Program
+public static class Program
 {
-    static CSGUIHUDController MakeHUDPrefab(string name)
+    public static CSGUIHUDController MakeHUDPrefab(string name)
     {
         var prefab = new GameObject(name);
         var controller = prefab.AddComponent<CSGUIHUDController>();
