@@ -49,6 +49,7 @@ public static class Program
             new NewHUDControllerPrefab { type = 100, prefab = MakeHUDPrefab("NewDamage"), key = "", value = "" },
         };
 
+        GameState.ItemsModel.Load(Path.Combine(AppContext.BaseDirectory, "Data", "items.txt"));
         AssetBundleCacheManager.Instance.LocalPath = Path.Combine(AppContext.BaseDirectory, "Bundles");
         var imageObject = new GameObject("Icon");
         imageObject.AddComponent<RectTransform>();
@@ -81,7 +82,7 @@ public static class Program
             }
         }
 
-        image.SetIcon("icon_item_150");
+        image.SetIcon(GameState.ItemsModel.GetItemIconName(150));
         Console.WriteLine("icon loaded: {0}, size {1}", image.IconImage.overrideSprite.name, image.IconImage.rectTransform.sizeDelta);
 
         var lua = new LuaState();
