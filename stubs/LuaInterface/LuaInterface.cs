@@ -21,7 +21,7 @@ namespace LuaInterface
 
     public class LuaState
     {
-        // A C# exception must not unwind through Lua's C frames: a function raises its error from this Lua wrapper instead
+        // lua_error would longjmp over .NET frames: a function's error is raised by this Lua wrapper instead
         const string WrapChunk = @"local err = {}
 return err, function(f)
     return function(...)
