@@ -46,6 +46,15 @@ namespace CSGUI.Tests
             }
         }
 
+        // A bundle that is neither on this device nor at the URL
+        static AssetBundleInfo MissingBundle()
+        {
+            bool isExistInURL;
+            AssetBundleInfo abi;
+            AssetBundleCacheManager.Instance.SearchAssetbundleURL("missing", out isExistInURL, out abi);
+            return abi;
+        }
+
         static T Make<T>() where T : Component, new()
         {
             var obj = new GameObject("Image");
@@ -93,7 +102,7 @@ namespace CSGUI.Tests
             Assert.Equal(Color.white, image.IconImage.color);
 
             // queued after a Low one, downloaded first at High
-            mLoader.StartDownload(new AssetBundleInfo { Name = "missing", URL = new Uri(Path.Combine(mRemote, "missing")).AbsoluteUri }, (sbyte)WWWKeyPriority.Low);
+            mLoader.StartDownload(MissingBundle(), (sbyte)WWWKeyPriority.Low);
             image.SetSprite("far", "map");
             Assert.Equal(Color.black, image.IconImage.color);
             mLoader.gameObject.SendMessage("Update");
@@ -110,7 +119,7 @@ namespace CSGUI.Tests
             var error = new StringWriter();
             var stderr = Console.Error;
             Console.SetError(error);
-            mLoader.StartDownload(new AssetBundleInfo { Name = "missing", URL = new Uri(Path.Combine(mRemote, "missing")).AbsoluteUri }, (sbyte)WWWKeyPriority.Low);
+            mLoader.StartDownload(MissingBundle(), (sbyte)WWWKeyPriority.Low);
             mLoader.gameObject.SendMessage("Update");
             Console.SetError(stderr);
             Assert.Contains("missing", error.ToString());
