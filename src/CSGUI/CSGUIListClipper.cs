@@ -142,7 +142,7 @@ namespace CSGUI
         {
             var contentPos = Content.anchoredPosition;
             var contentWidth = Content.sizeDelta.x;
-            var viewportWidth = ViewPort.sizeDelta.x;
+            var viewportWidth = ViewPort.rect.width;
 
             var displayLeft = contentPos.x;
 
@@ -154,7 +154,7 @@ namespace CSGUI
                 var item = ItemList[i];
                 var itemPos = item.anchoredPosition;
 
-                if (-(itemPos.x - item.sizeDelta.x) < displayLeft || -(contentPos.x + itemPos.x) > viewportWidth)
+                if (itemPos.x + item.sizeDelta.x < -displayLeft || contentPos.x + itemPos.x > viewportWidth)
                 {
                     OnItemClipped(item, i, false);
                 }

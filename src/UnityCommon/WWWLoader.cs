@@ -13,12 +13,14 @@ namespace UnityCommon
         High,
     }
 
-    // Downloads bundles into AssetBundleCacheManager.LocalPath, one each Update, higher priority first
+    // Downloads bundles into AssetBundleCacheManager.LocalPath, one at a time, higher priority first
     public class WWWLoader : MonoBehaviour
     {
         public static WWWLoader Instance { get; private set; }
 
         readonly List<KeyValuePair<AssetBundleInfo, sbyte>> mQueue = new List<KeyValuePair<AssetBundleInfo, sbyte>>();
+        AssetBundleInfo mLoading;
+        WWW mWWW;
 
         private void Awake()
         {
@@ -35,15 +37,21 @@ namespace UnityCommon
 
         private void Update()
         {
-            if (mQueue.Count == 0)
+            if (mWWW == null)
+            {
+                if (mQueue.Count == 0)
+                    return;
+                mLoading = mQueue[0].Key;
+                mQueue.RemoveAt(0);
+                mWWW = new WWW(mLoading.URL);
+            }
+            if (!mWWW.isDone)
                 return;
-            var abi = mQueue[0].Key;
-            mQueue.RemoveAt(0);
-            var www = new WWW(abi.URL);
-            if (www.error != null)
-                Debug.LogErrorFormat("WWWLoader: {0} failed: {1}", abi.URL, www.error);
+            if (mWWW.error != null)
+                Debug.LogErrorFormat("WWWLoader: {0} failed: {1}", mLoading.URL, mWWW.error);
             else
-                File.WriteAllBytes(Path.Combine(AssetBundleCacheManager.Instance.LocalPath, abi.Name), www.bytes);
+                File.WriteAllBytes(Path.Combine(AssetBundleCacheManager.Instance.LocalPath, mLoading.Name), mWWW.bytes);
+            mWWW = null;
         }
     }
 }

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net.Http;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -35,23 +36,29 @@ namespace UnityEngine
         }
     }
 
-    // Reads the whole resource at once: a file: or http: URL
+    // Reads a file: or http: URL in the background; bytes and error hold once isDone
     public class WWW
     {
         public byte[] bytes;
         public string error;
+        readonly Task m_Task;
+
+        public bool isDone { get { return m_Task.IsCompleted; } }
 
         public WWW(string url)
         {
-            try
+            m_Task = Task.Run(() =>
             {
-                var uri = new Uri(url);
-                bytes = uri.IsFile ? File.ReadAllBytes(uri.LocalPath) : new HttpClient().GetByteArrayAsync(uri).Result;
-            }
-            catch (Exception e)
-            {
-                error = e.Message;
-            }
+                try
+                {
+                    var uri = new Uri(url);
+                    bytes = uri.IsFile ? File.ReadAllBytes(uri.LocalPath) : new HttpClient().GetByteArrayAsync(uri).Result;
+                }
+                catch (Exception e)
+                {
+                    error = e.Message;
+                }
+            });
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Threading;
 using AssetBundleBuilder;
 using CSGUI;
 using DG.Tweening;
@@ -55,6 +56,16 @@ namespace CSGUI.Tests
             return abi;
         }
 
+        // Sends the loader Update, as the engine does each frame, until done
+        void UpdateLoaderUntil(Func<bool> done)
+        {
+            for (int frame = 0; frame < 500 && !done(); frame++)
+            {
+                mLoader.gameObject.SendMessage("Update");
+                Thread.Sleep(10);
+            }
+        }
+
         static T Make<T>() where T : Component, new()
         {
             var obj = new GameObject("Image");
@@ -105,7 +116,7 @@ namespace CSGUI.Tests
             mLoader.StartDownload(MissingBundle(), (sbyte)WWWKeyPriority.Low);
             image.SetSprite("far", "map");
             Assert.Equal(Color.black, image.IconImage.color);
-            mLoader.gameObject.SendMessage("Update");
+            UpdateLoaderUntil(() => File.Exists(Path.Combine(mLocal, "far")));
             image.SetSprite("far", "map");
             Assert.Equal("map", image.IconImage.overrideSprite.name);
 
@@ -120,7 +131,7 @@ namespace CSGUI.Tests
             var stderr = Console.Error;
             Console.SetError(error);
             mLoader.StartDownload(MissingBundle(), (sbyte)WWWKeyPriority.Low);
-            mLoader.gameObject.SendMessage("Update");
+            UpdateLoaderUntil(() => error.ToString().Contains("missing"));
             Console.SetError(stderr);
             Assert.Contains("missing", error.ToString());
             Assert.False(File.Exists(Path.Combine(mLocal, "missing")));

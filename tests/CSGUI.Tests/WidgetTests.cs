@@ -47,7 +47,7 @@ namespace CSGUI.Tests
         [Theory]
         [InlineData(true, true, 0, 12, -10, 1, 3)]
         [InlineData(true, false, 0, 0, 10, 0, 2)]
-        [InlineData(false, true, 12, 0, -10, 1, 3)]
+        [InlineData(false, true, -12, 0, 10, 1, 3)]
         public void ClipperHidesTheItemsOutsideTheViewport(bool vertical, bool topDown, float contentX, float contentY, float step, int top, int bottom)
         {
             var clipper = new GameObject("List").AddComponent<RefreshRecorder>();
