@@ -98,7 +98,7 @@ namespace CSGUI
                     var item = ItemList[i];
                     var itemPos = item.anchoredPosition;
 
-                    if (contentPos.y + itemPos.y + item.sizeDelta.y < displayBottom || contentPos.y + itemPos.y > viewportHeight)
+                    if (itemPos.y + item.sizeDelta.y < -displayBottom || contentPos.y + itemPos.y > viewportHeight)
                     {
                         OnItemClipped(item, i, false);
                     }

@@ -46,7 +46,7 @@ namespace CSGUI.Tests
         // Five items of 10 in a viewport of 25
         [Theory]
         [InlineData(true, true, 0, 12, -10, 1, 3)]
-        [InlineData(true, false, 0, 0, 10, 0, 2)]
+        [InlineData(true, false, 0, -12, 10, 1, 3)]
         [InlineData(false, true, -12, 0, 10, 1, 3)]
         public void ClipperHidesTheItemsOutsideTheViewport(bool vertical, bool topDown, float contentX, float contentY, float step, int top, int bottom)
         {
