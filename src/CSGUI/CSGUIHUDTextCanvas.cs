@@ -121,9 +121,7 @@ namespace CSGUI
             hud_roots[0] = hud_main_root;
 
             //创建专门的SpawnPool用于缓存预置
-            var hudSpawnPool = (SpawnPool)null;
-
-            hudSpawnPool = PoolManager.GetSpawnPool("#HUDText");
+            var hudSpawnPool = PoolManager.GetSpawnPool("#HUDText");
 
             Dictionary<Transform, string> dicTransform2Pool = new Dictionary<Transform, string>();
 
@@ -134,7 +132,7 @@ namespace CSGUI
 
                 //搜索
                 var hudTrans = data.prefab.transform;
-                var poolName = (string)null;
+                string poolName;
                 if (!dicTransform2Pool.TryGetValue(hudTrans, out poolName))
                 {
                     var prefabPool = SpawnPoolCreator.CreateNOOPPrefabPool(hudTrans);
@@ -178,7 +176,7 @@ namespace CSGUI
 
                 //搜索
                 var hudTrans = data.prefab.transform;
-                var poolName = (string)null;
+                string poolName;
                 if (!dicTransform2Pool.TryGetValue(hudTrans, out poolName))
                 {
                     var prefabPool = SpawnPoolCreator.CreateNOOPPrefabPool(hudTrans);
@@ -289,10 +287,8 @@ namespace CSGUI
             var parent = hud_roots[whichParent];
             if (parent == null) return;
 
-            var SpriteController = (CSGUIHUDController)null;
-
             //根据Which取预置
-            var prefab = (HUDControllerPrefab)null;
+            HUDControllerPrefab prefab;
 
             //如果没找到，则跳转到新的处理逻辑
             if (!SpriteTextPrefabsLookup.TryGetValue(which, out prefab))
@@ -302,10 +298,9 @@ namespace CSGUI
             }
 
             var newTrans = mSpawnPool.Spawn(prefab.transform);
-            var newTransObject = newTrans.gameObject;
 
-            //pooldasset
-            SpriteController = PooledAsset.Create<CSGUIHUDController>(mSpawnPool, newTrans);
+            //pooled asset
+            var SpriteController = PooledAsset.Create<CSGUIHUDController>(mSpawnPool, newTrans);
             SpriteController.CharRemapping = prefab.remapping;
             if (!string.IsNullOrEmpty(number))
             {
@@ -329,9 +324,7 @@ namespace CSGUI
             var parent = hud_roots[whichParent];
             if (parent == null) return;
 
-            var SpriteController = (CSGUIHUDController)null;
-
-            var prefab = (NewHUDControllerPrefab)null;
+            NewHUDControllerPrefab prefab;
             if (!NewSpriteTextPrefabsLookup.TryGetValue(which, out prefab))
             {
                 Debug.LogErrorFormat("NewSpriteTextPrefabsLookup unable to find {0}", which);
@@ -339,10 +332,9 @@ namespace CSGUI
             }
 
             var newTrans = mSpawnPool.Spawn(prefab.transform);
-            var newTransObject = newTrans.gameObject;
 
-            //pooldasset
-            SpriteController = PooledAsset.Create<CSGUIHUDController>(mSpawnPool, newTrans);
+            //pooled asset
+            var SpriteController = PooledAsset.Create<CSGUIHUDController>(mSpawnPool, newTrans);
             SpriteController.CharRemapping = prefab.remapping;
             if (!string.IsNullOrEmpty(number))
             {
@@ -440,9 +432,7 @@ namespace CSGUI
                 var parent = hud_roots[whichParent];
                 if (parent == null) return;
 
-                var SpriteController = (CSGUIHUDController)null;
-
-                var prefab = (HUDControllerPrefab)null;
+                HUDControllerPrefab prefab;
 
                 if (!SpriteTextPrefabsLookup.TryGetValue(which, out prefab))
                 {
@@ -451,10 +441,9 @@ namespace CSGUI
                 }
 
                 var newTrans = mSpawnPool.Spawn(prefab.transform);
-                var newTransObject = newTrans.gameObject;
 
-                //pooldasset
-                SpriteController = PooledAsset.Create<CSGUIHUDController>(mSpawnPool, newTrans);
+                //pooled asset
+                var SpriteController = PooledAsset.Create<CSGUIHUDController>(mSpawnPool, newTrans);
                 SpriteController.CharRemapping = prefab.remapping;
 
                 //store and setup parent
@@ -480,19 +469,16 @@ namespace CSGUI
                 var parent = hud_roots[whichParent];
                 if (parent == null) return;
 
-                var SpriteController = (CSGUIHUDController)null;
-
-                var prefab = (NewHUDControllerPrefab)null;
+                NewHUDControllerPrefab prefab;
                 if (!NewSpriteTextPrefabsLookup.TryGetValue(which, out prefab))
                 {
                     return;
                 }
 
                 var newTrans = mSpawnPool.Spawn(prefab.transform);
-                var newTransObject = newTrans.gameObject;
 
-                //pooldasset
-                SpriteController = PooledAsset.Create<CSGUIHUDController>(mSpawnPool, newTrans);
+                //pooled asset
+                var SpriteController = PooledAsset.Create<CSGUIHUDController>(mSpawnPool, newTrans);
                 SpriteController.CharRemapping = prefab.remapping;
                 
                 //store and setup parent
