@@ -52,11 +52,11 @@ namespace CSGUI
         }
 
         [NoToLua]
-        protected override void OnSpriteLoaded(UnityEngine.Sprite go)
+        protected override void OnSpriteLoaded(UnityEngine.Sprite sprite)
         {
-            if(go!=null)
+            if(sprite!=null)
             {
-                IconName = go.name;
+                IconName = sprite.name;
 
                 if (!IconImage.enabled)
                 {
@@ -77,7 +77,7 @@ namespace CSGUI
                     }
                 }
 
-                IconImage.overrideSprite = go;
+                IconImage.overrideSprite = sprite;
 
                 //必须继续使用覆盖的方式，因为我们的图片现在都是用带边的为主，需要计算出内部图片按照Mask的效果来说
                 if(IsSetNativeSize)
@@ -90,7 +90,7 @@ namespace CSGUI
                     if (!m_hasRectTransform)
                         m_thisRectTransform = IconImage.GetComponent<RectTransform>();
 
-                    m_thisRectTransform.pivot = new Vector2(go.pivot.x / go.rect.width, go.pivot.y / go.rect.height);
+                    m_thisRectTransform.pivot = new Vector2(sprite.pivot.x / sprite.rect.width, sprite.pivot.y / sprite.rect.height);
                 }
             }
         }
