@@ -53,7 +53,6 @@ namespace CSGUI
             if (IsTopDown)
             {
                 var contentPos = Content.anchoredPosition;
-                var contentHeight = Content.sizeDelta.y;
                 var viewportHeight = ViewPort.rect.height;
                 var displayTop = contentPos.y;
                 TopBound = -1;
@@ -86,7 +85,6 @@ namespace CSGUI
             else
             {
                 var contentPos = Content.anchoredPosition;
-                var contentHeight = Content.sizeDelta.y;
                 var viewportHeight = ViewPort.rect.height;
                 var displayBottom = contentPos.y;
 
@@ -141,7 +139,6 @@ namespace CSGUI
         void ClipHorizontal()
         {
             var contentPos = Content.anchoredPosition;
-            var contentWidth = Content.sizeDelta.x;
             var viewportWidth = ViewPort.rect.width;
 
             var displayLeft = contentPos.x;
